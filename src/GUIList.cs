@@ -103,7 +103,7 @@ public class GUIList : UIGrid
 				// column 0, row 1, at (0, -50).
 				Vector3 pos = (arrangement == Arrangement.Horizontal) ?
 					new Vector3(cellWidth * columnCount, -cellHeight * rowCount, depth) :
-					new Vector3(cellWidth * rowCount, cellHeight * columnCount, depth);
+					new Vector3(cellWidth * rowCount, -cellHeight * columnCount, depth);
 					
 				// In play mode the item springs to its cell; otherwise the position is set at
 				// once.

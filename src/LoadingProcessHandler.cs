@@ -35,13 +35,13 @@ public class LoadingProcessHandler : MonoBehaviour {
 	void Update () {
 		if(async!=null){
 			if(progressLoad!=null)
-				progressLoad.sliderValue=Mathf.SmoothDamp(progressLoad.sliderValue, (async.progress+1), ref velocity, speed);
+				progressLoad.sliderValue=Mathf.SmoothDamp(progressLoad.sliderValue, (async.progress+0.1f), ref velocity, speed);
 			if(progressLabel!=null)
 				progressLabel.text=progressLoad.sliderValue.ToString("0.0%");
 
 			// Counts seconds since the load began, compared against timeLoad.
 			startTime+=Time.deltaTime;
-			if(startTime>timeLoad || async.progress+1>=1){
+			if(startTime>timeLoad || async.progress+0.1f>=1){
 				ActivateScene();
 			}
 		}
