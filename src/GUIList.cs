@@ -55,7 +55,7 @@ public class GUIList : UIGrid
 	{
 		foreach (Transform t in transform)
 		{
-			if(!Application.isPlaying)
+			if(Application.isPlaying)
 				Destroy(t.gameObject);
 		}
 		RepositionScrollView();

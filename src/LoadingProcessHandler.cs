@@ -36,7 +36,7 @@ public class LoadingProcessHandler : MonoBehaviour {
 		if(async!=null){
 			if(progressLoad!=null)
 				progressLoad.sliderValue=Mathf.SmoothDamp(progressLoad.sliderValue, (async.progress+0.1f), ref velocity, speed);
-			if(progressLabel!=null)
+			if(progressLabel!=null && progressLoad!=null)
 				progressLabel.text=progressLoad.sliderValue.ToString("0.0%");
 
 			// Counts seconds since the load began, compared against timeLoad.

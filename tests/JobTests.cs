@@ -40,6 +40,7 @@ public class JobTests
 		var offers = ServerUtils.JsonToList<string>("[\"a\",\"b\",\"c\",\"d\"]");
 		GUIList list = List("List", null), vertical = List("List", null, UIGrid.Arrangement.Vertical);
 		list.ForceUpdate2(offers);
+		list.ForceUpdate2(offers);
 		vertical.ForceUpdate2(offers);
 		Play(30);
 		Assert.Equal(offers, Enumerable.Range(0, list.transform.childCount).Select(i => Data(list, i)));
