@@ -69,10 +69,6 @@ public class GUIList : UIGrid
 		// pass.
 		itemsCount = DB.ConvertToArray<T>(_list).Length;
 		
-		int _columnOffset = 0;
-		int _rawOffset = 0;
-		float _widthContainer = 0;
-		float _heightContainer = 0;
 		int columnCount = 0;
 		int rowCount = 0;
 		
@@ -167,10 +163,6 @@ public class GUIList : UIGrid
 
 		itemsCount = _list.Length;
 		
-		int _columnOffset = 0;
-		int _rawOffset = 0;
-		float _widthContainer = 0;
-		float _heightContainer = 0;
 		int columnCount = 0;
 		int rowCount = 0;
 		

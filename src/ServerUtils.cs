@@ -20,8 +20,7 @@ public static class ServerUtils
 
     public static string ListToJson<T>(List<T> list)
     {
-        string json = JsonMapper.ToJson(list);
-        return json;
+        return JsonMapper.ToJson(list);
     }
 
 	public static string ToJson<T>( T dataObject)
@@ -32,7 +31,6 @@ public static class ServerUtils
 
 	public static T FromJon<T>(string jsonString)
 	{
-		T dataObject = JsonUtility.FromJson<T> (jsonString);
-		return dataObject;
+		return JsonUtility.FromJson<T> (jsonString);
 	}
 }
