@@ -23,11 +23,11 @@ public class LoadingProcessHandler : MonoBehaviour {
 	
 	private AsyncOperation async;
 	private float velocity;
-	private float startTime;
+	private float elapsedTime;
 
 	// Use this for initialization
 	void Start () {
-		startTime =0;
+		elapsedTime =0;
 		StartCoroutine("load");
 	}
 	
@@ -40,8 +40,8 @@ public class LoadingProcessHandler : MonoBehaviour {
 				progressLabel.text=progressLoad.sliderValue.ToString("0.0%");
 
 			// Counts seconds since the load began, compared against timeLoad.
-			startTime+=Time.deltaTime;
-			if(startTime>timeLoad || async.progress+0.1f>=1){
+			elapsedTime+=Time.deltaTime;
+			if(elapsedTime>timeLoad || async.progress+0.1f>=1){
 				ActivateScene();
 			}
 		}
