@@ -20,9 +20,9 @@ public class Receiver : MonoBehaviour
 	}
 }
 
-public class JobTests
+public class GameTests
 {
-	public JobTests()
+	public GameTests()
 	{
 		Engine.scenes.Clear();
 		Engine.roots.Clear();
