@@ -15,7 +15,7 @@ public class PurchasebleItemInfo : GameResourceInfo
 	public DBItem resorceToBuy;
 	public int resourceAmountToBuy;
 
-	//These are field that are set when we recieve the item catalog//The that we need to fill when we create items using editor
+	//These are fields that are set when we receive the item catalog, or that we need to fill when we create items using the editor
 	[SerializeField]
 	private VirtualCurrencyInfo priceResource;
 	[SerializeField]
